@@ -3,6 +3,7 @@ using System.Collections;
 using System.Text;
 using ZigBeeOp.ZigBee;
 using ZigBeeOp.Data;
+using ZigBeeOp.PlugIns;
 
 namespace ZigBeeOp
 {

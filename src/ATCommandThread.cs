@@ -3,6 +3,7 @@ using System.Collections;
 using ZigBeeOp.ZigBee;
 using System.Threading;
 using ZigBeeOp.Data;
+using ZigBeeOp.PlugIns;
 using System.Management;
 
 namespace ZigBeeOp

@@ -1,5 +1,6 @@
 using System;
 using ZigBeeOp.Data;
+using ZigBeeOp.PlugIns;
 using ZigBeeOp.ZigBee;
 using System.Threading;
 

@@ -1,6 +1,7 @@
 using System;
 using ZigBeeOp.ZigBee;
 using ZigBeeOp.Data;
+using ZigBeeOp.PlugIns;
 using System.Threading;
 
 namespace ZigBeeOp

@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using ZigBeeOp.ZigBee;
 using ZigBeeOp.Data;
+using ZigBeeOp.PlugIns;
 
 namespace ZigBeeOp
 {

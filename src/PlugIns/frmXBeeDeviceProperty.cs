@@ -15,10 +15,10 @@ namespace ZigBeeOp.PlugIns
     {
         private CommOpCore mCore;
         private XBee mXBee = new XBee();
-        private PropertyReaderAT mReadPropAT;
-        private PropertyWriterAT mWritePropAT;
-        private PropertyReaderAPI mReadPropAPI;
-        private PropertyWriterAPI mWritePropAPI;
+        private ZigBeeOp.PropertyReaderAT mReadPropAT;
+        private ZigBeeOp.PropertyWriterAT mWritePropAT;
+        private ZigBeeOp.PropertyReaderAPI mReadPropAPI;
+        private ZigBeeOp.PropertyWriterAPI mWritePropAPI;
         private ArrayList mDataBuffer = new ArrayList();
 
         private IContainer components = null;
@@ -75,13 +75,13 @@ namespace ZigBeeOp.PlugIns
             if (!this.chkAPI.Checked)
             {
                 // A fresh reader per click starts with an empty buffer and a blank module object.
-                mReadPropAT = new PropertyReaderAT(mCore);
+                mReadPropAT = new ZigBeeOp.PropertyReaderAT(mCore);
                 mReadPropAT.OnStatusChange += new EventHandler<XBeeUpdateArgs>(OnZigBeeStatusUpdate);
                 mReadPropAT.Start();
             }
             else
             {
-                mReadPropAPI = new PropertyReaderAPI(mCore);
+                mReadPropAPI = new ZigBeeOp.PropertyReaderAPI(mCore);
                 mReadPropAPI.OnStatusChange += new EventHandler<XBeeUpdateArgs>(OnZigBeeStatusUpdate);
                 mReadPropAPI.Start();
             }
@@ -174,12 +174,12 @@ namespace ZigBeeOp.PlugIns
             if (this.chkAPI.Checked)
             {
                 // false sends the values without saving them to permanent memory.
-                mWritePropAPI = new PropertyWriterAPI(mCore, mXBee, false);
+                mWritePropAPI = new ZigBeeOp.PropertyWriterAPI(mCore, mXBee, false);
                 mWritePropAPI.Start();
             }
             else
             {
-                mWritePropAT = new PropertyWriterAT(mCore, mXBee, false);
+                mWritePropAT = new ZigBeeOp.PropertyWriterAT(mCore, mXBee, false);
                 mWritePropAT.Start();
             }
         }
@@ -206,12 +206,12 @@ namespace ZigBeeOp.PlugIns
             if (this.chkAPI.Checked)
             {
                 // true appends a save command so the values survive a power cycle.
-                mWritePropAPI = new PropertyWriterAPI(mCore, mXBee, true);
+                mWritePropAPI = new ZigBeeOp.PropertyWriterAPI(mCore, mXBee, true);
                 mWritePropAPI.Start();
             }
             else
             {
-                mWritePropAT = new PropertyWriterAT(mCore, mXBee, true);
+                mWritePropAT = new ZigBeeOp.PropertyWriterAT(mCore, mXBee, true);
                 mWritePropAT.Start();
             }
         }
@@ -310,9 +310,27 @@ namespace ZigBeeOp.PlugIns
     {
         public XBee XBee;
         
+        public int Progress;
+        
         public XBeeUpdateArgs(XBee bee)
         {
             this.XBee = bee;
+        }
+
+        public XBeeUpdateArgs(XBee bee, int progress)
+        {
+            this.XBee = bee;
+            this.Progress = progress;
+        }
+    }
+
+    internal class CommandExecArgs : EventArgs
+    {
+        public int Progress;
+
+        public CommandExecArgs(int progress)
+        {
+            this.Progress = progress;
         }
     }
 }
