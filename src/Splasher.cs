@@ -15,7 +15,7 @@ namespace ZigBeeExplorer
         {
             mSplash = (Form)Activator.CreateInstance(splashType);
             mSplash.Show();
-            mSplash.Refresh();
+            Application.DoEvents();
         }
 
         public static string Status
@@ -26,7 +26,7 @@ namespace ZigBeeExplorer
                 if (splash != null)
                 {
                     splash.lblStatus.Text = value;
-                    splash.Refresh();
+                    Application.DoEvents();
                 }
             }
         }

@@ -59,7 +59,8 @@ namespace ZigBeeOp
 	}
 
 	/// <summary>
-	/// A node of the diagram, drawn as a circle around LinkPoint with its label below.
+	/// A node of the diagram, drawn as a circle around LinkPoint with its label below, from its left
+	/// edge on.
 	/// </summary>
 	public abstract class ZBNode
 	{
@@ -85,9 +86,7 @@ namespace ZigBeeOp
 			g.FillEllipse(Fill, Rectangle);
 			g.DrawEllipse(Pens.Black, Rectangle);
 			string label = ZigBeeInfo != null && ZigBeeInfo.IsValid() ? ZigBeeInfo.ToString("S") : Kind;
-			StringFormat format = new StringFormat();
-			format.Alignment = StringAlignment.Center;
-			g.DrawString(label, font, Brushes.Black, LinkPoint.X, Rectangle.Bottom + 2, format);
+			g.DrawString(label, font, Brushes.Black, Rectangle.Left, Rectangle.Bottom + 2);
 		}
 	}
 

@@ -153,6 +153,8 @@ namespace ZigBeeOp.PlugIns
             else
             {
                 this.propertyGrid1.SelectedObject = mXBee;
+                // Mono's grid does not redraw when the same object is selected again.
+                this.propertyGrid1.Refresh();
             }
         }
         #endregion
