@@ -178,6 +178,7 @@ namespace ZigBeeExplorer.Tests
             DateTime start = DateTime.Now;
             core.SendData(wait);
             Wait(() => core.IsSending);
+            Assert.Throws<Exception>(() => core.SendData(Text("refused while waiting")));
             Wait(() => !core.IsSending);
             Assert.True(DateTime.Now - start >= TimeSpan.FromMilliseconds(300));
 
