@@ -1,6 +1,8 @@
 using System.Windows.Forms;
 using System.Text;
 using ZigBeeOp.Data;
+using System;
+using System.Threading;
 
 namespace ZigBeeOp
 {
@@ -167,5 +169,77 @@ namespace ZigBeeOp
 			get { return mPacingBetweenBytes; }
 			set { mPacingBetweenBytes = value; }
 		}
+
+		#region Reader thread
+		private Thread					mReader;
+		protected volatile bool			mRunning;
+
+		/// <summary>
+		/// Calls read on a background thread and hands on the bytes of each call. No bytes or an
+		/// error means the line hung up, which closes the link unless Close came first; a
+		/// TimeoutException only lets the loop look for Close.
+		/// </summary>
+		protected void StartReader(Func<byte[]> read)
+		{
+			mRunning = true;
+			mReader = new Thread(delegate()
+			{
+				while (mRunning)
+				{
+					byte[] data;
+					try
+					{
+						data = read();
+					}
+					catch (TimeoutException)
+					{
+						continue;
+					}
+					catch (Exception)
+					{
+						data = new byte[0];
+					}
+					if (data.Length == 0)
+					{
+						if (mRunning)
+						{
+							Close();
+						}
+						break;
+					}
+					MyDataReceived(this, new DataReceivedEventArgs(data));
+				}
+			});
+			mReader.IsBackground = true;
+			mReader.Start();
+		}
+
+		/// <summary>
+		/// For Close, after mRunning is cleared and the link's handle closed: waits up to 2 s for
+		/// the reader (unless Close runs on it) and reports Disconnected once.
+		/// </summary>
+		protected void StopReader()
+		{
+			if (mReader != null && mReader != Thread.CurrentThread)
+			{
+				mReader.Join(2000);
+			}
+			if (LinkStatus != LinkStatus.Disconnected)
+			{
+				ChangeLinkStatus(LinkStatus.Disconnected);
+			}
+		}
+
+		/// <summary>
+		/// One read of at most 4096 bytes; an empty array when the stream has ended.
+		/// </summary>
+		protected static byte[] ReadSome(System.IO.Stream stream)
+		{
+			byte[] buffer = new byte[4096];
+			int count = stream.Read(buffer, 0, buffer.Length);
+			Array.Resize(ref buffer, count);
+			return buffer;
+		}
+		#endregion
 	}
 }

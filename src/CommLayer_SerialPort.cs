@@ -1,6 +1,4 @@
-using System;
 using System.IO.Ports;
-using System.Threading;
 
 namespace ZigBeeOp
 {
@@ -10,12 +8,9 @@ namespace ZigBeeOp
 	/// </summary>
 	internal class CommLayer_SerialPort : CommLayerBase
 	{
-		private const int READ_TIMEOUT = 100;		// ms; how often the reader checks for Close
-		private const int JOIN_TIMEOUT = 2000;
+		private const int READ_TIMEOUT = 100;		// ms; how often the reader looks for Close
 
 		private SerialPort				mPort;
-		private Thread					mThread;
-		private volatile bool			mRunning;
 
 		public override void OpenWithPara(LinkData data)
 		{
@@ -23,6 +18,10 @@ namespace ZigBeeOp
 			Open();
 		}
 
+		/// <summary>
+		/// Read waits for at least one byte, so 0 means the line hung up (Mono returns 0 at once,
+		/// again and again, when the other end of a pty goes away).
+		/// </summary>
 		public override void Open()
 		{
 			PortData data = (PortData)mLinkData;
@@ -30,31 +29,22 @@ namespace ZigBeeOp
 			mPort = new SerialPort(data.PortName, data.Baudrate, Parity.None, 8, data.StopBits);
 			mPort.ReadTimeout = READ_TIMEOUT;
 			mPort.Open();
-
-			mRunning = true;
-			mThread = new Thread(new ParameterizedThreadStart(ReadThread));
-			mThread.IsBackground = true;
-			mThread.Name = "SerialPort reader";
-			mThread.Start(mPort);
+			SerialPort port = mPort;
+			StartReader(() => ReadSome(port.BaseStream));
 
 			ChangeLinkStatus(LinkStatus.Connected);
 		}
 
+		/// <summary>
+		/// The reader ends within READ_TIMEOUT; the port is closed after it.
+		/// </summary>
 		public override void Close()
 		{
 			mRunning = false;
-			if (mThread != null && mThread != Thread.CurrentThread)
-			{
-				mThread.Join(JOIN_TIMEOUT);
-			}
-			mThread = null;
+			StopReader();
 			if (mPort != null)
 			{
 				mPort.Close();
-			}
-			if (LinkStatus != LinkStatus.Disconnected)
-			{
-				ChangeLinkStatus(LinkStatus.Disconnected);
 			}
 		}
 
@@ -62,49 +52,6 @@ namespace ZigBeeOp
 		{
 			mPort.Write(buffer, offset, count);
 			mDataSentInfo.AddData(count);
-		}
-
-		/// <summary>
-		/// Reads until Close clears mRunning; a read error or hang-up while running closes the port.
-		/// </summary>
-		private void ReadThread(object obj)
-		{
-			SerialPort		port	= (SerialPort)obj;
-			byte[]			buffer	= new byte[4096];
-
-			while (mRunning)
-			{
-				int		count;
-				try
-				{
-					count = port.Read(buffer, 0, buffer.Length);
-				}
-				catch (TimeoutException)
-				{
-					continue;
-				}
-				catch (Exception)
-				{
-					count = 0;
-				}
-
-				// Read waits for at least one byte, so 0 means the line hung up (Mono returns 0 at
-				// once, again and again, when the other end of a pty goes away).
-				if (count == 0)
-				{
-					if (mRunning)
-					{
-						mRunning = false;
-						port.Close();
-						ChangeLinkStatus(LinkStatus.Disconnected);
-					}
-					break;
-				}
-
-				byte[] data = new byte[count];
-				Array.Copy(buffer, data, count);
-				MyDataReceived(this, new DataReceivedEventArgs(data));
-			}
 		}
 
 		public override void SetDtr(bool dtr)

@@ -1,6 +1,4 @@
-using System;
 using System.Net.Sockets;
-using System.Threading;
 
 namespace ZigBeeOp
 {
@@ -10,12 +8,8 @@ namespace ZigBeeOp
 	/// </summary>
 	internal class CommLayer_TCPClient : CommLayerBase
 	{
-		private const int JOIN_TIMEOUT = 2000;
-
 		private TcpClient				mClient;
 		private NetworkStream			mStream;
-		private Thread					mThread;
-		private volatile bool			mRunning;
 
 		public override void OpenWithPara(LinkData data)
 		{
@@ -30,77 +24,29 @@ namespace ZigBeeOp
 			mClient = new TcpClient(data.Host, data.RemotePort);
 			mClient.NoDelay = true;
 			mStream = mClient.GetStream();
-
-			mRunning = true;
-			mThread = new Thread(new ParameterizedThreadStart(ReadThread));
-			mThread.IsBackground = true;
-			mThread.Name = "TCP client reader";
-			mThread.Start(mClient);
+			NetworkStream stream = mStream;
+			StartReader(() => ReadSome(stream));
 
 			ChangeLinkStatus(LinkStatus.Connected);
 		}
 
+		/// <summary>
+		/// Closing the socket ends the reader's blocking Read.
+		/// </summary>
 		public override void Close()
 		{
 			mRunning = false;
 			if (mClient != null)
 			{
-				// Closing the socket ends the reader's blocking Read.
 				mClient.Close();
 			}
-			if (mThread != null && mThread != Thread.CurrentThread)
-			{
-				mThread.Join(JOIN_TIMEOUT);
-			}
-			mThread = null;
-			if (LinkStatus != LinkStatus.Disconnected)
-			{
-				ChangeLinkStatus(LinkStatus.Disconnected);
-			}
+			StopReader();
 		}
 
 		public override void Write(byte[] buffer, int offset, int count)
 		{
 			mStream.Write(buffer, offset, count);
 			mDataSentInfo.AddData(count);
-		}
-
-		/// <summary>
-		/// Reads until the peer closes (Read returns 0), an error, or Close.
-		/// </summary>
-		private void ReadThread(object obj)
-		{
-			TcpClient		client	= (TcpClient)obj;
-			NetworkStream	stream	= client.GetStream();
-			byte[]			buffer	= new byte[4096];
-
-			while (mRunning)
-			{
-				int		count;
-				try
-				{
-					count = stream.Read(buffer, 0, buffer.Length);
-				}
-				catch (Exception)
-				{
-					count = 0;
-				}
-
-				if (count == 0)
-				{
-					if (mRunning)
-					{
-						mRunning = false;
-						client.Close();
-						ChangeLinkStatus(LinkStatus.Disconnected);
-					}
-					break;
-				}
-
-				byte[] data = new byte[count];
-				Array.Copy(buffer, data, count);
-				MyDataReceived(this, new DataReceivedEventArgs(data));
-			}
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 
 namespace ZigBeeOp
 {
@@ -11,14 +10,10 @@ namespace ZigBeeOp
 	/// </summary>
 	internal class CommLayer_TCPServer : CommLayerBase
 	{
-		private const int JOIN_TIMEOUT = 2000;
-
 		private readonly object			mLock = new object();
 		private TcpListener				mListener;
 		private TcpClient				mClient;
 		private volatile NetworkStream	mStream;
-		private Thread					mThread;
-		private bool					mRunning;
 
 		public override void OpenWithPara(LinkData data)
 		{
@@ -32,12 +27,35 @@ namespace ZigBeeOp
 
 			mListener = new TcpListener(IPAddress.Any, data.LocalPort);
 			mListener.Start();
+			StartReader(delegate()
+			{
+				if (mStream == null)
+				{
+					Accept();
+				}
+				return ReadSome(mStream);
+			});
+		}
 
-			mRunning = true;
-			mThread = new Thread(new ParameterizedThreadStart(ServerThread));
-			mThread.IsBackground = true;
-			mThread.Name = "TCP server";
-			mThread.Start(mListener);
+		/// <summary>
+		/// Takes one client and stops listening; throws when Close stopped the listener first.
+		/// </summary>
+		private void Accept()
+		{
+			TcpClient client = mListener.AcceptTcpClient();
+			mListener.Stop();
+			lock (mLock)
+			{
+				if (!mRunning)
+				{
+					client.Close();
+					throw new ObjectDisposedException("CommLayer_TCPServer");
+				}
+				client.NoDelay = true;
+				mClient = client;
+				mStream = client.GetStream();
+			}
+			ChangeLinkStatus(LinkStatus.Connected);
 		}
 
 		public override void Close()
@@ -54,15 +72,7 @@ namespace ZigBeeOp
 					mClient.Close();
 				}
 			}
-			if (mThread != null && mThread != Thread.CurrentThread)
-			{
-				mThread.Join(JOIN_TIMEOUT);
-			}
-			mThread = null;
-			if (LinkStatus != LinkStatus.Disconnected)
-			{
-				ChangeLinkStatus(LinkStatus.Disconnected);
-			}
+			StopReader();
 		}
 
 		/// <summary>
@@ -77,73 +87,6 @@ namespace ZigBeeOp
 			}
 			stream.Write(buffer, offset, count);
 			mDataSentInfo.AddData(count);
-		}
-
-		/// <summary>
-		/// Accepts one client, stops listening, then reads the client until it leaves or Close.
-		/// </summary>
-		private void ServerThread(object obj)
-		{
-			TcpListener		listener	= (TcpListener)obj;
-			TcpClient		client;
-			try
-			{
-				client = listener.AcceptTcpClient();
-			}
-			catch (Exception)
-			{
-				// Close stopped the listener.
-				return;
-			}
-			listener.Stop();
-
-			NetworkStream	stream;
-			lock (mLock)
-			{
-				if (!mRunning)
-				{
-					client.Close();
-					return;
-				}
-				client.NoDelay = true;
-				stream = client.GetStream();
-				mClient = client;
-				mStream = stream;
-			}
-			ChangeLinkStatus(LinkStatus.Connected);
-
-			byte[]			buffer		= new byte[4096];
-			while (true)
-			{
-				int		count;
-				try
-				{
-					count = stream.Read(buffer, 0, buffer.Length);
-				}
-				catch (Exception)
-				{
-					count = 0;
-				}
-
-				if (count == 0)
-				{
-					lock (mLock)
-					{
-						if (!mRunning)
-						{
-							return;
-						}
-						mRunning = false;
-						client.Close();
-					}
-					ChangeLinkStatus(LinkStatus.Disconnected);
-					return;
-				}
-
-				byte[] data = new byte[count];
-				Array.Copy(buffer, data, count);
-				MyDataReceived(this, new DataReceivedEventArgs(data));
-			}
 		}
 	}
 }

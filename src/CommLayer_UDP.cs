@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 
 namespace ZigBeeOp
 {
@@ -11,12 +10,8 @@ namespace ZigBeeOp
 	/// </summary>
 	internal class CommLayer_UDP : CommLayerBase
 	{
-		private const int JOIN_TIMEOUT = 2000;
-
 		private UdpClient				mClient;
 		private IPEndPoint				mRemote;
-		private Thread					mThread;
-		private volatile bool			mRunning;
 
 		public override void OpenWithPara(LinkData data)
 		{
@@ -24,39 +19,42 @@ namespace ZigBeeOp
 			Open();
 		}
 
+		/// <summary>
+		/// Datagrams from any sender are received; empty ones are skipped.
+		/// </summary>
 		public override void Open()
 		{
 			NetData data = (NetData)mLinkData;
 
 			mRemote = new IPEndPoint(GetIPv4Address(data.Host), data.RemotePort);
 			mClient = new UdpClient(data.LocalPort);
-
-			mRunning = true;
-			mThread = new Thread(new ParameterizedThreadStart(ReadThread));
-			mThread.IsBackground = true;
-			mThread.Name = "UDP reader";
-			mThread.Start(mClient);
+			UdpClient client = mClient;
+			IPEndPoint from = null;
+			StartReader(delegate()
+			{
+				byte[] datagram;
+				do
+				{
+					datagram = client.Receive(ref from);
+				}
+				while (datagram.Length == 0);
+				return datagram;
+			});
 
 			ChangeLinkStatus(LinkStatus.Connected);
 		}
 
+		/// <summary>
+		/// Closing the socket ends the reader's blocking Receive.
+		/// </summary>
 		public override void Close()
 		{
 			mRunning = false;
 			if (mClient != null)
 			{
-				// Closing the socket ends the reader's blocking Receive.
 				mClient.Close();
 			}
-			if (mThread != null && mThread != Thread.CurrentThread)
-			{
-				mThread.Join(JOIN_TIMEOUT);
-			}
-			mThread = null;
-			if (LinkStatus != LinkStatus.Disconnected)
-			{
-				ChangeLinkStatus(LinkStatus.Disconnected);
-			}
+			StopReader();
 		}
 
 		public override void Write(byte[] buffer, int offset, int count)
@@ -80,46 +78,6 @@ namespace ZigBeeOp
 				}
 			}
 			throw new ArgumentException("No IPv4 address for host " + host);
-		}
-
-		/// <summary>
-		/// Receives datagrams from any sender until Close.
-		/// </summary>
-		private void ReadThread(object obj)
-		{
-			UdpClient		client	= (UdpClient)obj;
-			IPEndPoint		from	= new IPEndPoint(IPAddress.Any, 0);
-
-			while (mRunning)
-			{
-				byte[]	data;
-				try
-				{
-					data = client.Receive(ref from);
-				}
-				catch (Exception ex)
-				{
-					// On Windows an ICMP port unreachable for an earlier send is reported here as
-					// ConnectionReset; keep receiving.
-					SocketException sockEx = ex as SocketException;
-					if (mRunning && sockEx != null && sockEx.SocketErrorCode == SocketError.ConnectionReset)
-					{
-						continue;
-					}
-					if (mRunning)
-					{
-						mRunning = false;
-						client.Close();
-						ChangeLinkStatus(LinkStatus.Disconnected);
-					}
-					break;
-				}
-
-				if (data.Length > 0)
-				{
-					MyDataReceived(this, new DataReceivedEventArgs(data));
-				}
-			}
 		}
 	}
 }
