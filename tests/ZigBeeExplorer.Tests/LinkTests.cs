@@ -75,18 +75,27 @@ namespace ZigBeeExplorer.Tests
             return data;
         }
 
+        /// <summary>
+        /// A CommOpCore opened as a TCP client to the listener.
+        /// </summary>
+        internal static CommOpCore OpenTcpClient(TcpListener listener, Action<CommOpCore> subscribe)
+        {
+            NetData data = new NetData(LinkType.TCPClient);
+            data.Host = "127.0.0.1";
+            data.RemotePort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            CommOpCore core = new CommOpCore();
+            subscribe(core);
+            core.Open(data);
+            return core;
+        }
+
         [Fact]
         public void TcpClientSendsInBlocksAndCountsBothWays()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            NetData data = new NetData(LinkType.TCPClient);
-            data.Host = "127.0.0.1";
-            data.RemotePort = ((IPEndPoint)listener.LocalEndpoint).Port;
-            CommOpCore core = new CommOpCore();
-            Recorder recorder = new Recorder(core);
-
-            core.Open(data);
+            Recorder recorder = null;
+            CommOpCore core = OpenTcpClient(listener, c => recorder = new Recorder(c));
             using (TcpClient peer = listener.AcceptTcpClient())
             {
                 Assert.True(core.IsConnected);
@@ -154,12 +163,8 @@ namespace ZigBeeExplorer.Tests
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            NetData data = new NetData(LinkType.TCPClient);
-            data.Host = "127.0.0.1";
-            data.RemotePort = ((IPEndPoint)listener.LocalEndpoint).Port;
-            CommOpCore core = new CommOpCore();
-            Recorder recorder = new Recorder(core);
-            core.Open(data);
+            Recorder recorder = null;
+            CommOpCore core = OpenTcpClient(listener, c => recorder = new Recorder(c));
             TcpClient peer = listener.AcceptTcpClient();
 
             CommonData file = new CommonData();

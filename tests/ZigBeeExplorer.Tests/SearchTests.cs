@@ -77,11 +77,7 @@ namespace ZigBeeExplorer.Tests
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            CommOpCore core = new CommOpCore();
-            NetData data = new NetData(LinkType.TCPClient);
-            data.Host = "127.0.0.1";
-            data.RemotePort = ((IPEndPoint)listener.LocalEndpoint).Port;
-            core.Open(data);
+            CommOpCore core = LinkTests.OpenTcpClient(listener, c => { });
             using (TcpClient silent = listener.AcceptTcpClient())
             {
                 Assert.Empty(Search(core, false, false));
