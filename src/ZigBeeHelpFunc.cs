@@ -56,12 +56,20 @@ namespace ZigBeeOp
 		/// </summary>
 		public static bool IsChecksumValid(byte[] frame)
 		{
+			return (SumFrameData(frame) & 0xFF) == 0xFF;
+		}
+
+		/// <summary>
+		/// The sum of the bytes after the length: frame data and checksum.
+		/// </summary>
+		private static int SumFrameData(byte[] frame)
+		{
 			int sum = 0;
 			for (int i = 3; i < frame.Length; i++)
 			{
 				sum += frame[i];
 			}
-			return (sum & 0xFF) == 0xFF;
+			return sum;
 		}
 
 		public static CommonData GetATCommandData(string cmd)
@@ -88,12 +96,8 @@ namespace ZigBeeOp
 			{
 				frame[7 + i] = System.Convert.ToByte(hexParam.Substring(i * 2, 2), 16);
 			}
-			int sum = 0;
-			for (int i = 3; i < frame.Length - 1; i++)
-			{
-				sum += frame[i];
-			}
-			frame[frame.Length - 1] = (byte)(0xFF - (sum & 0xFF));
+			// The checksum byte is still 0 here, so the sum is the frame data's.
+			frame[frame.Length - 1] = (byte)(0xFF - (SumFrameData(frame) & 0xFF));
 
 			CommonData data = new CommonData();
 			data.Format = emViewFormat.Hex;

@@ -21,15 +21,8 @@ namespace ZigBeeExplorer.Tests
             return new ArrayList(bytes);
         }
 
-        // An AT command response to SL with the value 0x40A1B2C3.
-        private static readonly byte[] SL_RESPONSE = { 0x7E, 0x00, 0x09, 0x88, 0x01, (byte)'S', (byte)'L', 0x00, 0x40, 0xA1, 0xB2, 0xC3, 0x00 };
-
-        static FrameTests()
-        {
-            int sum = 0;
-            for (int i = 3; i < SL_RESPONSE.Length - 1; i++) sum += SL_RESPONSE[i];
-            SL_RESPONSE[SL_RESPONSE.Length - 1] = (byte)(0xFF - (sum & 0xFF));
-        }
+        // An AT command response to SL with the value 0x40A1B2C3; 0x81 is its checksum.
+        private static readonly byte[] SL_RESPONSE = { 0x7E, 0x00, 0x09, 0x88, 0x01, (byte)'S', (byte)'L', 0x00, 0x40, 0xA1, 0xB2, 0xC3, 0x81 };
 
         [Fact]
         public void GetValidDataSkipsGarbageAndParsesTheResponse()
