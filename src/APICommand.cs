@@ -36,12 +36,17 @@ namespace ZigBeeOp
 
 		/// <summary>
 		/// Reply bytes are big-endian; they are reversed for BitConverter, which reads
-		/// little-endian here. ToInt32 needs at least 4 bytes, so a shorter reply throws.
+		/// little-endian here. ToInt32 needs 4 bytes, so a shorter reply is padded with high zero
+		/// bytes.
 		/// </summary>
 		protected int GetIntFromBytes(byte[] data)
 		{
 			ArrayList list = new ArrayList(data);
 			list.Reverse();
+			while (list.Count < 4)
+			{
+				list.Add((byte)0);
+			}
 			return BitConverter.ToInt32((byte[])list.ToArray(typeof(byte)), 0);
 		}
 

@@ -222,9 +222,8 @@ namespace ZigBeeOp
 		#region Send And Receive Functions
 
 		/// <summary>
-		/// The WaitPeriod wait spins with Sleep(0). Because it measures time of day, a wait
-		/// crossing midnight gives a negative difference and ends only after the period has passed
-		/// again.
+		/// The WaitPeriod wait spins with Sleep(0) and measures elapsed time from the date and time
+		/// it started, so a wait crossing midnight ends on time.
 		/// </summary>
 		public void SendTimeSync(CommonData data)
 		{
@@ -234,13 +233,13 @@ namespace ZigBeeOp
 				{
 					bool        WaitOver        = false;
 			
-					TimeSpan    startTimeSpan   = DateTime.Now.TimeOfDay;
+					DateTime    startTime       = DateTime.Now;
 					double      howLong         = (double)(data.WaitInfo.WaitPeriodInMilliSeconds);     // ms 
 
 					WaitOver = false;
 					while (!WaitOver)
 					{
-						if ((DateTime.Now.TimeOfDay.TotalMilliseconds - startTimeSpan.TotalMilliseconds) > howLong)
+						if ((DateTime.Now - startTime).TotalMilliseconds > howLong)
 						{
 							WaitOver = true;
 						}
@@ -312,9 +311,10 @@ namespace ZigBeeOp
 		/// </summary>
 		public void SendFileSync(CommonData data)
 		{
+			FileStream			fileStream		= null;
 			try
 			{
-				FileStream			fileStream		= new FileStream(data.Filename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+				fileStream		= new FileStream(data.Filename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 				int 				length			= (int)fileStream.Length;
 				DateTime			startTime		= DateTime.Now;
 				byte[]              readBytesBuf	= new byte[BLOCK_SIZE];
@@ -353,6 +353,13 @@ namespace ZigBeeOp
 			catch (System.Exception ex)
 			{
 				MessageBox.Show(ex.Message);
+			}
+			finally
+			{
+				if (fileStream != null)
+				{
+					fileStream.Close();
+				}
 			}
 		}
 
@@ -427,17 +434,17 @@ namespace ZigBeeOp
 				}
 			}
 
+			// IsSending is set before the thread starts, so a second call made at once is refused.
+			SetSendingStatus(true);
 			Thread thread = new Thread(new ParameterizedThreadStart(SendDataThread));
 			thread.Start(data);
 		}
 		
 		/// <summary>
-		/// Sets IsSending for the whole transfer so that SendData refuses overlapping sends.
+		/// Clears IsSending, which SendData set, when the transfer ends.
 		/// </summary>
 		private void SendDataThread(object obj)
 		{
-			SetSendingStatus(true);
-			
 			CommonData      data = (CommonData)obj;
 			switch (data.Format)
 			{

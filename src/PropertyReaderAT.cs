@@ -63,10 +63,14 @@ namespace ZigBeeOp
 
 				data = GetCommonDataFromString("ATBD", true);
 				mCore.SendDataSync(data);
-				// int.Parse throws FormatException on a non-numeric reply such as "ERROR", and the
-				// catch handles only ZBeePropertyException.
+				// A reply that is not a decimal code, such as "ERROR" or a rate in hex like "1C200",
+				// leaves the baud rate unset and the read carries on.
 				string baudrate = ReadLine2();
-				mXBee.Baudrate = (XBee.emBaudrate)(int.Parse(baudrate));
+				int baud;
+				if (int.TryParse(baudrate, out baud))
+				{
+					mXBee.Baudrate = (XBee.emBaudrate)baud;
+				}
 				UpdateData(30);
 
 				data = GetCommonDataFromString("ATID", true);

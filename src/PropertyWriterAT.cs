@@ -88,7 +88,7 @@ namespace ZigBeeOp
 			}
 			catch (ZBeePropertyException)
 			{
-
+				return;
 			}
 			finally
 			{
@@ -97,8 +97,8 @@ namespace ZigBeeOp
 					OnProgress(this, new CommandExecArgs(100));
 				}
 			}
-			// Reached only on success or ZBeePropertyException, after OnProgress has already
-			// reported 100.
+			// Reached only on success, after OnProgress has reported the end; a failed step leaves
+			// the last status below 100.
 			UpdateData(100);
 		}
 

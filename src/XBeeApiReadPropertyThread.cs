@@ -44,6 +44,7 @@ namespace ZigBeeOp
 	internal class PropertyReaderAPI : APICommandThread
 	{
 		public event EventHandler<XBeeUpdateArgs> OnStatusChange;
+		public event EventHandler<CommandExecArgs> OnProgress;
 
 		public PropertyReaderAPI(CommOpCore core)
 		{
@@ -57,8 +58,8 @@ namespace ZigBeeOp
 		}
 
 		/// <summary>
-		/// A timeout on any field ends the read without reaching 100 and without reporting an
-		/// error.
+		/// A timeout on any field ends the read without reaching 100, but OnProgress(100) still
+		/// fires from finally.
 		/// </summary>
 		private void GetProperty()
 		{
@@ -87,6 +88,13 @@ namespace ZigBeeOp
 			}
 			catch (ZBeePropertyException)
 			{
+			}
+			finally
+			{
+				if (OnProgress != null)
+				{
+					OnProgress(this, new CommandExecArgs(100));
+				}
 			}
 		}
 

@@ -75,18 +75,21 @@ namespace ZigBeeOp.PlugIns
                 data = GetCommonDataFromString("ATCN", true);
                 mCore.SendDataSync(data);
                 AssertReturnOK();
-
+                // The status update ends the write: progress 100 when every step answered OK, 0
+                // when one failed.
+                this.UpdateData(100);
             }
             catch (ZBeePropertyException)
             {
+                this.UpdateData(0);
             }
         }
 
-        private void UpdateData()
+        private void UpdateData(int progress)
         {
             if (OnStatusChange != null)
             {
-                OnStatusChange(this, new XBeeUpdateArgs(mXBee));
+                OnStatusChange(this, new XBeeUpdateArgs(mXBee, progress));
             }
 
         }
@@ -153,9 +156,13 @@ namespace ZigBeeOp.PlugIns
                 mCore.SendDataSync(data);
                 string strBaud = this.ReadLine2();
 
-                // int.Parse throws FormatException on a non-numeric reply, which the
-                // ZBeePropertyException handler below does not catch.
-                mXBee.Baudrate = (XBee.emBaudrate)(int.Parse(strBaud));
+                // A reply that is not a decimal code, such as "ERROR" or a rate in hex like "1C200",
+                // leaves the baud rate unset and the read carries on.
+                int baud;
+                if (int.TryParse(strBaud, out baud))
+                {
+                    mXBee.Baudrate = (XBee.emBaudrate)baud;
+                }
                 this.UpdateData();
                 
                 
@@ -265,13 +272,17 @@ namespace ZigBeeOp.PlugIns
         #region tools not API
         /// <summary>
         /// Reply bytes arrive most-significant first; reversing them gives the little-endian order
-        /// BitConverter expects. Example: {0x00,0x00,0x00,0x03} gives 3. Fewer than four bytes make
-        /// ToInt32 throw.
+        /// BitConverter expects. Example: {0x00,0x00,0x00,0x03} gives 3. A shorter reply is padded
+        /// with high zero bytes, so {0x03} gives 3 too.
         /// </summary>
         protected int GetIntFromBytes(byte[] data)
         {
             ArrayList lstData = new ArrayList(data);
             lstData.Reverse();
+            while (lstData.Count < 4)
+            {
+                lstData.Add((byte)0);
+            }
             int ret = BitConverter.ToInt32((byte[])lstData.ToArray(typeof(byte)), 0);
             return ret;
         }

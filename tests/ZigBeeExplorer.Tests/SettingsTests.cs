@@ -30,10 +30,32 @@ namespace ZigBeeExplorer.Tests
             core.DataReceived += (s, e) => reader.OnDataReceived(e.Data);
             XBee xbee = null;
             ManualResetEvent done = new ManualResetEvent(false);
-            reader.OnStatusChange += (s, e) => { if (e.Progress == 100) { xbee = e.XBee; done.Set(); } };
+            reader.OnStatusChange += (s, e) => xbee = e.XBee;
+            reader.OnProgress += (s, e) => done.Set();
             reader.Start();
             Assert.True(done.WaitOne(15000));
             return xbee;
+        }
+
+        /// <summary>
+        /// Starts an AT-mode write that saves to memory; ended is set when the writer reports its
+        /// end, succeeded when a status reaches 100.
+        /// </summary>
+        private static void WriteAT(CommOpCore core, XBee xbee, ManualResetEvent ended, ManualResetEvent succeeded)
+        {
+            PropertyWriterAT writer = new PropertyWriterAT(core, xbee, true);
+            core.DataReceived += (s, e) => writer.OnDataReceived(e.Data);
+            writer.OnProgress += (s, e) => ended.Set();
+            writer.OnStatusChange += (s, e) => { if (e.Progress == 100) succeeded.Set(); };
+            writer.Start();
+        }
+
+        private class IntReply : APICommand
+        {
+            public int Read(byte[] reply)
+            {
+                return GetIntFromBytes(reply);
+            }
         }
 
         [Fact]
@@ -49,19 +71,40 @@ namespace ZigBeeExplorer.Tests
                 xbee.NI = "NEW_NAME";
                 xbee.DH = "13A200";
                 xbee.Baudrate = XBee.emBaudrate.Baud115200;
-                PropertyWriterAT writer = new PropertyWriterAT(link.Core, xbee, true);
-                link.Core.DataReceived += (s, e) => writer.OnDataReceived(e.Data);
                 ManualResetEvent done = new ManualResetEvent(false);
-                int progress = 0;
-                writer.OnStatusChange += (s, e) => { progress = e.Progress; if (progress == 100) done.Set(); };
-                writer.Start();
+                WriteAT(link.Core, xbee, new ManualResetEvent(false), done);
                 Assert.True(done.WaitOne(15000));
 
                 XBee again = ReadAT(link.Core);
                 Assert.Equal("NEW_NAME", again.NI);
                 Assert.Equal("13A200", again.DH);
                 Assert.Equal(XBee.emBaudrate.Baud115200, again.Baudrate);
+
+                // The module answers ERROR to a DH that is not hex: the write ends without status 100.
+                again.DH = "XYZ";
+                ManualResetEvent ended = new ManualResetEvent(false), succeeded = new ManualResetEvent(false);
+                WriteAT(link.Core, again, ended, succeeded);
+                Assert.True(ended.WaitOne(15000));
+                Assert.False(succeeded.WaitOne(500));
             }
+        }
+
+        [Fact]
+        public void ReadsGetPastRepliesTheyCannotUse()
+        {
+            // A baud rate in hex is no BD code: the AT read leaves it and reads the rest.
+            using (ModuleLink link = new ModuleLink(false, false, "BD=1C200\n"))
+            {
+                XBee xbee = ReadAT(link.Core);
+                Assert.Equal(new[] { "BENCH_ROUTER", "5E10", "C" }, new[] { xbee.NI, xbee.MY, xbee.CH });
+            }
+            // A module in transparent mode answers no frame: the API read times out and still ends.
+            using (ModuleLink link = new ModuleLink(false, false))
+            {
+                Assert.Null(ReadAPI(link.Core));
+            }
+            // An integer reply shorter than four bytes.
+            Assert.Equal(3, new IntReply().Read(new byte[] { 0x03 }));
         }
 
         [Fact]
