@@ -346,7 +346,6 @@ namespace ZigBeeOp
 						bytesRead		+= blockSize;
 					}
 				}
-				fileStream.Close();
 
 				DateTime			endTime			= DateTime.Now;
 			}
