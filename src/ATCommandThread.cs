@@ -119,17 +119,17 @@ namespace ZigBeeOp
 		/// </summary>
 		protected void AssertReturnOK()
 		{
-			if (ReadLine2() != "OK")
+			if (WaitForLine() != "OK")
 			{
 				throw new ZBeePropertyException();
 			}
 		}
 
-		protected string ReadLine2()
+		protected string WaitForLine()
 		{
 			int  TIMEOUT = 2000;
 
-			return ReadLine2(TIMEOUT);
+			return WaitForLine(TIMEOUT);
 		}
 
 
@@ -137,7 +137,7 @@ namespace ZigBeeOp
 		/// Polls every 30 ms until a whole line arrives; a line still missing at the deadline
 		/// throws ZBeePropertyException.
 		/// </summary>
-		protected string ReadLine2(int timeoutValue)
+		protected string WaitForLine(int timeoutValue)
 		{
 			DateTime deadline = DateTime.Now.AddMilliseconds(timeoutValue);
 			LineInfo info = ReadLine();

@@ -53,19 +53,19 @@ namespace ZigBeeOp
 
 				CommonData data= GetCommonDataFromString("ATDH", true);
 				mCore.SendDataSync(data);
-				mXBee.DH = ReadLine2();
+				mXBee.DH = WaitForLine();
 				UpdateData(10);
 
 				data = GetCommonDataFromString("ATDL", true);
 				mCore.SendDataSync(data);
-				mXBee.DL = ReadLine2();
+				mXBee.DL = WaitForLine();
 				UpdateData(20);
 
 				data = GetCommonDataFromString("ATBD", true);
 				mCore.SendDataSync(data);
 				// A reply that is not a decimal code, such as "ERROR" or a rate in hex like "1C200",
 				// leaves the baud rate unset and the read carries on.
-				string baudrate = ReadLine2();
+				string baudrate = WaitForLine();
 				int baud;
 				if (int.TryParse(baudrate, out baud))
 				{
@@ -75,32 +75,32 @@ namespace ZigBeeOp
 
 				data = GetCommonDataFromString("ATID", true);
 				mCore.SendDataSync(data);
-				mXBee.PanID = ReadLine2();
+				mXBee.PanID = WaitForLine();
 				UpdateData(40);
 
 				data = GetCommonDataFromString("ATNI", true);
 				mCore.SendDataSync(data);
-				mXBee.NI = ReadLine2();
+				mXBee.NI = WaitForLine();
 				UpdateData(50);
 
 				data = GetCommonDataFromString("ATVR", true);
 				mCore.SendDataSync(data);
-				mXBee.FirmwareID = ReadLine2();
+				mXBee.FirmwareID = WaitForLine();
 				UpdateData(60);
 
 				data = GetCommonDataFromString("ATSH", true);
 				mCore.SendDataSync(data);
-				mXBee.SH = ReadLine2();
+				mXBee.SH = WaitForLine();
 				UpdateData(70);
 
 				data = GetCommonDataFromString("ATSL", true);
 				mCore.SendDataSync(data);
-				mXBee.SL = ReadLine2();
+				mXBee.SL = WaitForLine();
 				UpdateData(80);
 
 				data = GetCommonDataFromString("ATMY", true);
 				mCore.SendDataSync(data);
-				mXBee.MY = ReadLine2();
+				mXBee.MY = WaitForLine();
 				// MY and CH can reply "ERROR" instead of a value; "----" is shown in their place
 				// so the read carries on.
 				if (mXBee.MY == "ERROR")
@@ -111,7 +111,7 @@ namespace ZigBeeOp
 
 				data = GetCommonDataFromString("ATCH", true);
 				mCore.SendDataSync(data);
-				mXBee.CH = ReadLine2();
+				mXBee.CH = WaitForLine();
 				if (mXBee.CH == "ERROR")
 				{
 					mXBee.CH = "----";

@@ -60,7 +60,7 @@ namespace ZigBeeOp
 				mCore.SendDataSync(data);
 				// The ATMY reply is read so its line is consumed, but a non-OK reply does not stop
 				// the write.
-				if (ReadLine2() != "OK")
+				if (WaitForLine() != "OK")
 				{
 					//see no network error
 				}

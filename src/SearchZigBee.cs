@@ -48,16 +48,16 @@ namespace ZigBeeOp
 				AssertEnterCommandMode();
 
 				mCore.SendDataSync(GetCommonDataFromString("ATND", true));
-				string line = ReadLine2(ND_TIMEOUT);
+				string line = WaitForLine(ND_TIMEOUT);
 				while (line != string.Empty)
 				{
 					ZigBeeInfo info = ReadRecord(line);
-					ReadLine2();
+					WaitForLine();
 					if (OnStatusChange != null)
 					{
 						OnStatusChange(this, new XBeeSearchArgs(info));
 					}
-					line = ReadLine2(ND_TIMEOUT);
+					line = WaitForLine(ND_TIMEOUT);
 				}
 
 				mCore.SendDataSync(GetCommonDataFromString("ATCN", true));
@@ -82,14 +82,14 @@ namespace ZigBeeOp
 		{
 			ZigBeeInfo info = new ZigBeeInfo();
 			info.MY = my;
-			info.SH = ReadLine2();
-			info.SL = ReadLine2();
-			info.NI = ReadLine2();
-			info.ParentNetworkAddress = ReadLine2();
-			info.DeviceType = GetDeviceType(ReadLine2());
-			ReadLine2();
-			info.ProfileID = ReadLine2();
-			info.ManufacturerID = ReadLine2();
+			info.SH = WaitForLine();
+			info.SL = WaitForLine();
+			info.NI = WaitForLine();
+			info.ParentNetworkAddress = WaitForLine();
+			info.DeviceType = GetDeviceType(WaitForLine());
+			WaitForLine();
+			info.ProfileID = WaitForLine();
+			info.ManufacturerID = WaitForLine();
 			return info;
 		}
 
@@ -116,10 +116,10 @@ namespace ZigBeeOp
 		{
 			ZigBeeInfo info = new ZigBeeInfo();
 			info.MY = my;
-			info.SH = ReadLine2();
-			info.SL = ReadLine2();
-			ReadLine2();
-			info.NI = ReadLine2();
+			info.SH = WaitForLine();
+			info.SL = WaitForLine();
+			WaitForLine();
+			info.NI = WaitForLine();
 			return info;
 		}
 	}

@@ -110,24 +110,24 @@ namespace ZigBeeOp.PlugIns
         }
         protected void AssertReturnOK()
         {
-            string receiveData = ReadLine2();
+            string receiveData = WaitForLine();
             if (receiveData != "OK")
             {
                 throw new ZBeePropertyException(); 
             }
         }
 
-        protected string ReadLine2()
+        protected string WaitForLine()
         {
             int timeoutValue = 2000;
-            return ReadLine2(timeoutValue);
+            return WaitForLine(timeoutValue);
         }
 
         /// <summary>
         /// Polls every 30 ms until a full line arrives or the timeout ends; no complete line in
         /// time throws ZBeePropertyException.
         /// </summary>
-        protected string ReadLine2(int timeoutValue)
+        protected string WaitForLine(int timeoutValue)
         {
             DateTime timeout = DateTime.Now.AddMilliseconds(timeoutValue);
             LineInfo ret = ReadLine();

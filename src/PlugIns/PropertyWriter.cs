@@ -144,17 +144,17 @@ namespace ZigBeeOp.PlugIns
                 AssertEnterCommandMode();
                 CommonData data = GetCommonDataFromString("ATDH", true);
                 mCore.SendDataSync(data);
-                mXBee.DH = ReadLine2();
+                mXBee.DH = WaitForLine();
                 this.UpdateData();
                 data = GetCommonDataFromString("ATDL", true);
                 mCore.SendDataSync(data);
-                mXBee.DL = ReadLine2();
+                mXBee.DL = WaitForLine();
                 this.UpdateData();
 
                 
                 data = GetCommonDataFromString("ATBD", true);
                 mCore.SendDataSync(data);
-                string strBaud = this.ReadLine2();
+                string strBaud = this.WaitForLine();
 
                 // A reply that is not a decimal code, such as "ERROR" or a rate in hex like "1C200",
                 // leaves the baud rate unset and the read carries on.
@@ -168,36 +168,36 @@ namespace ZigBeeOp.PlugIns
                 
                 data = GetCommonDataFromString("ATID", true);
                 mCore.SendDataSync(data);
-                mXBee.PanID = ReadLine2();
+                mXBee.PanID = WaitForLine();
                 this.UpdateData();
                 
                 
                 data = GetCommonDataFromString("ATNI", true);
                 mCore.SendDataSync(data);
-                mXBee.NI = ReadLine2();
+                mXBee.NI = WaitForLine();
                 this.UpdateData();
                
 
                 data = GetCommonDataFromString("ATVR", true);
                 mCore.SendDataSync(data);
-                mXBee.FirmwareID = ReadLine2();
+                mXBee.FirmwareID = WaitForLine();
                 this.UpdateData();
             
 
                 
                 data = GetCommonDataFromString("ATSH", true);
                 mCore.SendDataSync(data);
-                mXBee.SH = ReadLine2();
+                mXBee.SH = WaitForLine();
                 this.UpdateData();
               
                 data = GetCommonDataFromString("ATSL", true);
                 mCore.SendDataSync(data);
-                mXBee.SL = ReadLine2();
+                mXBee.SL = WaitForLine();
                 this.UpdateData();
                
                 data = GetCommonDataFromString("ATMY", true);
                 mCore.SendDataSync(data);
-                mXBee.MY = ReadLine2();
+                mXBee.MY = WaitForLine();
                 this.UpdateData();
                 
                 data = GetCommonDataFromString("ATCN", true);
