@@ -15,11 +15,11 @@ namespace ZigBeeOp
 		public event EventHandler<XBeeUpdateArgs> OnStatusChange;
 		bool mWriteToMemory;
 
-		public PropertyWriterAPI(CommOpCore core, XBee xbee, bool writeToMemroy)
+		public PropertyWriterAPI(CommOpCore core, XBee xbee, bool writeToMemory)
 		{
 			mCore = core;
 			mXBee = xbee;
-			mWriteToMemory = writeToMemroy;
+			mWriteToMemory = writeToMemory;
 		}
 
 		public override void Start()

@@ -16,11 +16,11 @@ namespace ZigBeeOp
 		public event EventHandler<CommandExecArgs> OnProgress;
 		bool                mWriteToMemory;
 
-		public PropertyWriterAT(CommOpCore core, XBee xbee, bool writeToMemroy)
+		public PropertyWriterAT(CommOpCore core, XBee xbee, bool writeToMemory)
 		{
 			mCore = core;
 			mXBee = xbee;
-			mWriteToMemory = writeToMemroy;
+			mWriteToMemory = writeToMemory;
 		}
 
 		public override void Start()

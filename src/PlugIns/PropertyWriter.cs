@@ -14,11 +14,11 @@ namespace ZigBeeOp.PlugIns
 
         private bool mWriteToMemory;
      
-        public PropertyWriterAT(CommOpCore core, ZigBee.XBee xbee, bool writeToMemroy)
+        public PropertyWriterAT(CommOpCore core, ZigBee.XBee xbee, bool writeToMemory)
         {
             mCore = core;
             this.mXBee = xbee;
-            this.mWriteToMemory = writeToMemroy;
+            this.mWriteToMemory = writeToMemory;
         }
         public override void Start()
         {
@@ -441,11 +441,11 @@ namespace ZigBeeOp.PlugIns
     {
         private bool mWriteToMemory;
 
-        public PropertyWriterAPI(CommOpCore core, ZigBee.XBee xbee, bool writeToMemroy)
+        public PropertyWriterAPI(CommOpCore core, ZigBee.XBee xbee, bool writeToMemory)
         {
             mCore = core;
             this.mXBee = xbee;
-            this.mWriteToMemory = writeToMemroy;
+            this.mWriteToMemory = writeToMemory;
         }
         public override void Start()
         {
