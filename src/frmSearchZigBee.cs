@@ -287,7 +287,7 @@ namespace ZigBeeOp
             // module. The Series1 check box picks the S1 variant of each search class.
             if (IsApiMode())
             {
-                if (chkSerial1.Checked)
+                if (chkSeries1.Checked)
                 {
                     mSearchThreadAPI = new SearchZigBeeAPI_S1(mCore);
                 }
@@ -302,7 +302,7 @@ namespace ZigBeeOp
             }
             else
             {
-                if (chkSerial1.Checked)
+                if (chkSeries1.Checked)
                 {
                     mSearchThreadAT = new SearchZigBeeAT_S1(mCore);
                 }
@@ -355,7 +355,7 @@ namespace ZigBeeOp
 
                 if (enable)
                 {
-                    if (!chkSerial1.Checked)
+                    if (!chkSeries1.Checked)
                     {
                         FillTree();
                         FillZBDiagram();

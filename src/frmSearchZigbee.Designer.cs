@@ -36,7 +36,7 @@ namespace ZigBeeOp
             this.treeView1 = new System.Windows.Forms.TreeView();
             this.statusStrip1 = new System.Windows.Forms.StatusStrip();
             this.panel1 = new System.Windows.Forms.Panel();
-            this.chkSerial1 = new System.Windows.Forms.CheckBox();
+            this.chkSeries1 = new System.Windows.Forms.CheckBox();
             this.btnSearch = new System.Windows.Forms.Button();
             this.rdDiagram = new System.Windows.Forms.RadioButton();
             this.rdTree = new System.Windows.Forms.RadioButton();
@@ -173,7 +173,7 @@ namespace ZigBeeOp
             // 
             // panel1
             // 
-            this.panel1.Controls.Add(this.chkSerial1);
+            this.panel1.Controls.Add(this.chkSeries1);
             this.panel1.Controls.Add(this.btnSearch);
             this.panel1.Controls.Add(this.rdDiagram);
             this.panel1.Controls.Add(this.btnSetTarget);
@@ -186,15 +186,15 @@ namespace ZigBeeOp
             this.panel1.Size = new System.Drawing.Size(719, 52);
             this.panel1.TabIndex = 6;
             // 
-            // chkSerial1
+            // chkSeries1
             // 
-            this.chkSerial1.AutoSize = true;
-            this.chkSerial1.Location = new System.Drawing.Point(331, 17);
-            this.chkSerial1.Name = "chkSerial1";
-            this.chkSerial1.Size = new System.Drawing.Size(61, 17);
-            this.chkSerial1.TabIndex = 8;
-            this.chkSerial1.Text = "Series1";
-            this.chkSerial1.UseVisualStyleBackColor = true;
+            this.chkSeries1.AutoSize = true;
+            this.chkSeries1.Location = new System.Drawing.Point(331, 17);
+            this.chkSeries1.Name = "chkSeries1";
+            this.chkSeries1.Size = new System.Drawing.Size(61, 17);
+            this.chkSeries1.TabIndex = 8;
+            this.chkSeries1.Text = "Series1";
+            this.chkSeries1.UseVisualStyleBackColor = true;
             // 
             // btnSearch
             // 
@@ -400,7 +400,7 @@ namespace ZigBeeOp
         private System.Windows.Forms.StatusStrip statusStrip1;
         private zigbeeDiagram zigbeeDiagram1;
         private System.Windows.Forms.Panel panelZigBeeDiagram;
-		private System.Windows.Forms.CheckBox chkSerial1;
+		private System.Windows.Forms.CheckBox chkSeries1;
         private System.Windows.Forms.RadioButton rdDiagram;
         private System.Windows.Forms.RadioButton rdTree;
         private System.Windows.Forms.RadioButton rdList;
