@@ -137,7 +137,6 @@ namespace ZigBeeOp
 
 		public virtual string GetStatusString()
 		{
-			string      info = string.Empty;
 			// Example: "Connected | … | Recv:120/3 | Send: 40/2", with bytes before the number of
 			// transfers.
 			return string.Format("{0} | {1} | Recv:{2}/{3} | Send: {4}/{5}", LinkStatus,mLinkData.GetStatusString(),DataRecInfo.TotalBytes,DataRecInfo.TotalTimes,DataSentInfo.TotalBytes,DataSentInfo.TotalTimes);

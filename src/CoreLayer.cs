@@ -234,7 +234,7 @@ namespace ZigBeeOp
 					bool        WaitOver        = false;
 			
 					DateTime    startTime       = DateTime.Now;
-					double      howLong         = (double)(data.WaitInfo.WaitPeriodInMilliSeconds);     // ms 
+					double      howLong         = data.WaitInfo.WaitPeriodInMilliSeconds;     // ms 
 
 					WaitOver = false;
 					while (!WaitOver)
@@ -316,7 +316,6 @@ namespace ZigBeeOp
 			{
 				fileStream		= new FileStream(data.Filename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 				int 				length			= (int)fileStream.Length;
-				DateTime			startTime		= DateTime.Now;
 				byte[]              readBytesBuf	= new byte[BLOCK_SIZE];
                 
 				int                 bytesRead		= 0;
@@ -346,8 +345,6 @@ namespace ZigBeeOp
 						bytesRead		+= blockSize;
 					}
 				}
-
-				DateTime			endTime			= DateTime.Now;
 			}
 			catch (System.Exception ex)
 			{
@@ -368,7 +365,6 @@ namespace ZigBeeOp
 		public void SendDataSync(CommonData data)
 		{
 			byte[]				sendBuf			= data.Content;
-			DateTime			startTime		= DateTime.Now;
             
 			try
 			{
@@ -392,8 +388,6 @@ namespace ZigBeeOp
 						bytesSent		+= blockSize;
 					}
 				}
-
-				DateTime		endTime			= DateTime.Now;
 			}
 			catch (System.Exception ex)
 			{

@@ -283,8 +283,7 @@ namespace ZigBeeOp.PlugIns
             {
                 lstData.Add((byte)0);
             }
-            int ret = BitConverter.ToInt32((byte[])lstData.ToArray(typeof(byte)), 0);
-            return ret;
+            return BitConverter.ToInt32((byte[])lstData.ToArray(typeof(byte)), 0);
         }
         /// <summary>
         /// Joins the bytes as hex and re-formats them without leading zeros, e.g. {0x00,0x1A}
